@@ -19,4 +19,34 @@
         [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         internal Resources2() {
         }
+        
+        /// <summary>
+        ///   The cached ResourceManager over the embedded Resources2.resx.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Resources2", typeof(Resources2).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        internal static global::System.Drawing.Bitmap CertificateIcon() {
+            return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("CertificateIcon", resourceCulture)));
+        }
+        
+        internal static global::System.Drawing.Bitmap TseIcon() {
+            return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("TseIcon", resourceCulture)));
+        }
+        
+        internal static global::System.Drawing.Bitmap LmnPowerPluggedPic() {
+            return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("LmnPowerPluggedPic", resourceCulture)));
+        }
+        
+        internal static global::System.Drawing.Bitmap LmnBatteryPic() {
+            return ((global::System.Drawing.Bitmap)(ResourceManager.GetObject("LmnBatteryPic", resourceCulture)));
+        }
     }

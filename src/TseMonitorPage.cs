@@ -328,16 +328,7 @@ internal sealed class TseMonitorPage : TabPage
             m_labelInfoText[count][1] = new Label();
             m_labelInfoText[count][1].Location = new Point(COLUMN1_WIDTH, ypos);
             m_labelInfoText[count][1].Width = COLUMN3_WIDTH;
-            // The expiry date value label is 3 × 14 = 42 px tall; the next row still starts 23 px
-            // lower.
-            if (prop.Name == "certificateExpirationDate")
-            {
-                m_labelInfoText[count][1].Height = ROW_HEIGHT * 3;
-            }
-            else
-            {
-                m_labelInfoText[count][1].Height = ROW_HEIGHT;
-            }
+            m_labelInfoText[count][1].Height = ROW_HEIGHT;
             m_labelInfoText[count][1].TextAlign = ContentAlignment.TopLeft;
             m_labelInfoText[count][1].BorderStyle = BORDERSTYLE_NONE;
             m_labelInfoText[count][1].Show();
@@ -377,8 +368,8 @@ internal sealed class TseMonitorPage : TabPage
     {
         //save the last received json to file
         File.WriteAllText(Path.GetTempPath() + "\\" + "LastJsonInfo.json", jsonDetails.ToString());
-        // Opens the file with whatever application Windows associates with .json.
-        Process.Start(Path.GetTempPath() + "\\" + "LastJsonInfo.json");
+        // Opens the file with whatever application the desktop associates with .json.
+        ViewHelper.OpenPath(Path.GetTempPath() + "\\" + "LastJsonInfo.json");
     }
 
     #endregion
@@ -407,21 +398,24 @@ internal sealed class TseMonitorPage : TabPage
                 m_Util.WriteLog(LOG_DEBUG, "json Read Success by Monitor from SDK.");
 
                 m_dtLastJsonReceiveTime = DateTime.Now;
+            }
+            else
+            {
+                m_Util.WriteLog(LOG_ERR, "json Read Faild by Monitor from SDK,[Fail reason: " + jsonInfo.result);
+            }
 
-                // Normally called from the worker thread, so the view refresh is marshalled to the
-                // UI thread. ShowLatestInfo passes false, so a reply never triggers another query.
-                if (InvokeRequired)
-                {
-                    this.Invoke(new MethodInvoker(this.ShowLatestInfo));
-                    return;
-                }
-
-                // Passing false means redrawing from a reply cannot start another request.
-                UpdateView(false);
-
+            // Normally called from the worker thread, so the view refresh is marshalled to the
+            // UI thread. ShowLatestInfo passes false, so a reply never triggers another query
+            // itself; after a failed reply the redraw marks one as due.
+            if (InvokeRequired)
+            {
+                this.Invoke(new MethodInvoker(this.ShowLatestInfo));
                 return;
             }
-            m_Util.WriteLog(LOG_ERR, "json Read Faild by Monitor from SDK,[Fail reason: " + jsonInfo.result);
+
+            // Passing false means redrawing from a reply cannot start another request.
+            UpdateView(false);
+
             return;
         }
         m_Util.WriteLog(LOG_ERR, "No Json from SDK");

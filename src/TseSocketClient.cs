@@ -269,7 +269,7 @@ public sealed class TseSocketClient
                 // If last character is null, the transfer is complete.
                 if (state.buffer[bytesRead - 1] == 0)
                 {
-                    response = state.response.ToString();
+                    response = state.response.ToString().TrimEnd('\0');
                     receiveDone.Set();
                 }
                 else

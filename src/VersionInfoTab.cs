@@ -29,11 +29,11 @@ internal sealed class VersionInfoTab : TabPage
 	/// </summary>
 	public VersionInfoTab()
 	{
-		logger = ActivityLog.ms();
-		controller = DeviceMonitor.nb();
-		setting = AppConfig.ct();
+		logger = ActivityLog.GetLog();
+		controller = DeviceMonitor.GetInstance();
+		setting = AppConfig.GetConfig();
 
-		LMNS2Tcontrol = ConnectionMonitor.ne();
+		LMNS2Tcontrol = ConnectionMonitor.GetInstance();
 		LMNS2Tcontrol.PropertyChanged += onPropertyChange;
 	}
 
@@ -42,7 +42,7 @@ internal sealed class VersionInfoTab : TabPage
 		// The entry assembly's folder is where the helper libraries are looked up.
 		string installDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
 
-		logger.writeLog(3, "TSE_INFO:drawComponent installDir=" + installDir);
+		logger.WriteLog(3, "TSE_INFO:drawComponent installDir=" + installDir);
 
 		string ses2Version;
 		string ffiVersion;
@@ -167,7 +167,7 @@ internal sealed class VersionInfoTab : TabPage
 			var line = new DataGridViewRow();
 			line.CreateCells(versionTable);
 
-			logger.writeLog(2, versionData[i, 0] + ":" + versionData[i, 1]);
+			logger.WriteLog(2, versionData[i, 0] + ":" + versionData[i, 1]);
 
 			for (var j = 0; j < column; j++)
 			{
@@ -282,19 +282,19 @@ internal sealed class VersionInfoTab : TabPage
 		if (logFolderPath != String.Empty)
 		{
 			// The log records the configured path before substitution.
-			logger.writeLog(3, TextResources.openLogFolder() + setting.LogIni.LogDirectoryPath);
-			Process.Start(logFolderPath);
+			logger.WriteLog(3, TextResources.openLogFolder() + setting.LogIni.LogDirectoryPath);
+			ViewHelper.OpenPath(logFolderPath);
 		}
 		else
 		{
 			// Reached only when the resolved path is empty.
-			logger.writeLog(1, TextResources.openLogFolderFail());
+			logger.WriteLog(1, TextResources.openLogFolderFail());
 		}
 	}
 
 	private void onPropertyChange(Object sender, EventArgs e)
 	{
-		logger.writeLog(2, "TSE_INFO:Get Message from LMNS2T. Msg=" + LMNS2Tcontrol.getConnectionStatus());
+		logger.WriteLog(2, "TSE_INFO:Get Message from LMNS2T. Msg=" + LMNS2Tcontrol.getConnectionStatus());
 		// Exactly one of three states: USB shows the mains picture, USD shows the battery picture,
 		// anything else hides both. toUsbPic, toUsdPic and toEmitPic repeat these branches for
 		// calls from other threads.

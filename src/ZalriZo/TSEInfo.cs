@@ -84,6 +84,7 @@ namespace ZalriZo
             public int maxSignatures { get; set; }
             public int maxStartedTransactions { get; set; }
             public int maxUpdateDelay { get; set; }
+            public string modelName { get; set; }
             public int registeredClients { get; set; }
             public int remainingSignatures { get; set; }
             public string serialNumber { get; set; }
