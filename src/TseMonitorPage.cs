@@ -386,8 +386,8 @@ internal sealed class TseMonitorPage : TabPage
     {
         m_Util.WriteLog(LOG_DEBUG, "TabSmart, Get SMART Information from SDK. ");
 
-        // CheckDevice fills ResponseJson through a ref parameter. It stays null until the first
-        // exchange that returns a reply with result "success".
+        // CheckDevice fills ResponseJson through a ref parameter. It is null after an exchange that
+        // returns no reply with result "success".
         jsonDetails = TcpSrv.ResponseJson;
         if (jsonDetails != null)
         {
@@ -403,22 +403,25 @@ internal sealed class TseMonitorPage : TabPage
             {
                 m_Util.WriteLog(LOG_ERR, "json Read Faild by Monitor from SDK,[Fail reason: " + jsonInfo.result);
             }
+        }
+        else
+        {
+            m_Util.WriteLog(LOG_ERR, "No Json from SDK");
+            // The last reply is dropped, so its values are not shown as current.
+            jsonInfo = null;
+        }
 
-            // Normally called from the worker thread, so the view refresh is marshalled to the
-            // UI thread. ShowLatestInfo passes false, so a reply never triggers another query
-            // itself; after a failed reply the redraw marks one as due.
-            if (InvokeRequired)
-            {
-                this.Invoke(new MethodInvoker(this.ShowLatestInfo));
-                return;
-            }
-
-            // Passing false means redrawing from a reply cannot start another request.
-            UpdateView(false);
-
+        // Normally called from the worker thread, so the view refresh is marshalled to the
+        // UI thread. ShowLatestInfo passes false, so a reply never triggers another query
+        // itself; after a failed reply the redraw marks one as due.
+        if (InvokeRequired)
+        {
+            this.Invoke(new MethodInvoker(this.ShowLatestInfo));
             return;
         }
-        m_Util.WriteLog(LOG_ERR, "No Json from SDK");
+
+        // Passing false means redrawing from a reply cannot start another request.
+        UpdateView(false);
     }
 
     //CheckedChanged
@@ -572,9 +575,8 @@ internal sealed class TseMonitorPage : TabPage
             }
         }
         m_labelLastReceived.Show();
-        // An unset DateTime has year 1, so before any reply the "not received" text is shown. A
-        // reply received in an earlier calendar year is shown the same way.
-        if (m_dtLastJsonReceiveTime.Year == DateTime.Now.Year)
+        // The receive time is unset until the first reply, and the "not received" text is shown.
+        if (m_dtLastJsonReceiveTime != default(DateTime))
         {
             m_labelJsonReceiveTime.Text = m_dtLastJsonReceiveTime.ToString(StringDecoder.Decode(1634697015), DateTimeFormatInfo.InvariantInfo);
         }

@@ -124,6 +124,7 @@ public sealed class TseSocketClient
             port = 8009;
         }
 
+        Socket client = null;
         try
         {
             // Establish the local endpoint for the socket.
@@ -133,7 +134,7 @@ public sealed class TseSocketClient
             string x = String.Empty;
 
             // Create a TCP/IP socket.
-            Socket client = new Socket(ipAddress.AddressFamily,
+            client = new Socket(ipAddress.AddressFamily,
                 SocketType.Stream, ProtocolType.Tcp);
             // Connect to the remote endpoint.
             client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
@@ -149,7 +150,10 @@ public sealed class TseSocketClient
 
             // The server must open with cmd = "interface"; otherwise the exchange ends here.
             if (!containsTheNode(response, "cmd", "interface"))
+            {
+                client.Close();
                 return false;
+            }
 
             // Send request for authentication
             x = "<?xml version=\"1.0\"  encoding=\"UTF-8\" standalone=\"yes\"?><epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/interface\"><message cmd = \"setInterface\" option = \"interface=2&lock=false\">{\"cmd\":\"authentication\",\"pcInfo\":\"USD-M25@203.0.113.1\",\"terminalSubName\":\"TseTest\",\"version\":\"1.0.0\"}</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/interface@PRINTER#RP01\"/></effect></epos-print>";
@@ -177,7 +181,7 @@ public sealed class TseSocketClient
                 receiveDone.Reset();
 
                 // modelname (the caller's ResponseJson) is written only when result is "success";
-                // otherwise it keeps its earlier value.
+                // otherwise it stays null.
                 if (containsTheNode(response, "result", "success"))
                 {
                     getJsonFromTCP(response, ref modelname);
@@ -209,6 +213,10 @@ public sealed class TseSocketClient
         catch (Exception e)
         {
             m_Util.WriteLog(LOG_DEBUG, "Exception in connectSDKSentJSON" + e.ToString());
+            if (client != null)
+            {
+                client.Close();
+            }
             return false;
         }
     }
@@ -230,6 +238,8 @@ public sealed class TseSocketClient
         catch (Exception e)
         {
             m_Util.WriteLog(LOG_ERR, "Exception in ConnectCallback" + e.ToString());
+            // Released without a connection; the read that follows fails and ends the exchange.
+            connectDone.Set();
         }
     }
 
@@ -238,6 +248,8 @@ public sealed class TseSocketClient
         ActivityLog m_Util = ActivityLog.GetLog();
         try
         {
+            // Each read starts empty, so a read that gets no reply is not answered by the last one.
+            response = String.Empty;
             // Create the state object.
             ReceiveState state = new ReceiveState();
             state.ClientSocket = client;
@@ -246,6 +258,7 @@ public sealed class TseSocketClient
         catch (Exception e)
         {
             m_Util.WriteLog(LOG_ERR, "Exception in Receive" + e.ToString());
+            receiveDone.Set();
         }
     }
 
@@ -292,6 +305,7 @@ public sealed class TseSocketClient
         catch (Exception e)
         {
             m_Util.WriteLog(LOG_ERR, "Exception in ReceiveCallback" + e.ToString());
+            receiveDone.Set();
         }
     }
 
@@ -323,6 +337,7 @@ public sealed class TseSocketClient
         catch (Exception e)
         {
             m_Util.WriteLog(LOG_ERR, "Exception in SendCallback" + e.ToString());
+            sendDone.Set();
         }
     }
 
@@ -330,7 +345,9 @@ public sealed class TseSocketClient
     {
         m_Util.WriteLog(LOG_DEBUG, "Get TSE Information");
 
-        // ResponseJson is passed by ref, so it receives the reply JSON directly.
+        // ResponseJson is passed by ref, so it receives the reply JSON directly; it is cleared first,
+        // so a failed exchange leaves no earlier reply in it.
+        ResponseJson = null;
         return connectSDKSentJSON("{\"cmd\":\"outputLifetimeMonitoring\",\"version\":\"1.0.0\"}", ref ResponseJson);
     }
 

@@ -97,9 +97,9 @@ internal sealed class TseStatusEvaluator
     {
         ExpiryStatus = new StatusMessage();
         TimeSpan remaining = m_Info.output.tseInformation.certificateExpirationDate - DateTime.Now;
-        // TimeSpan.Days truncates toward zero. A certificate that expired 12 hours ago gives 0
-        // days and is not yet FATAL.
-        if (remaining.Days < 0)
+        // Compared as a whole span, since Days truncates toward zero: a certificate that expired 12
+        // hours ago is FATAL too.
+        if (remaining < TimeSpan.Zero)
         {
             ExpiryStatus.Level = StatusLevel.FATAL;
             ExpiryStatus.Message = TextResources.MSG_CERTIFICATE_EXPIRED();
@@ -154,5 +154,10 @@ internal sealed class TseStatusEvaluator
         /// </summary>
         public StatusLevel Level;
         public string Message = TextResources.MSG_NO_STATUS();
+
+        public override string ToString()
+        {
+            return Level + ": " + Message;
+        }
     }
 }

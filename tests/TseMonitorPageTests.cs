@@ -106,6 +106,21 @@ public class TseMonitorPageTests
         }
     }
 
+    [Fact]
+    public void MissingReply_DropsTheLastOneAndEnablesRefresh()
+    {
+        using (RunningMonitor monitor = new RunningMonitor("healthy.json"))
+        {
+            monitor.WaitFor(() => monitor.Shows(TextResources.NG_OUTPUT()));
+            // Without its braces the reply is no JSON, so the exchange gives none.
+            monitor.SetReply("healthy.json", "{", "");
+            Refresh(monitor);
+            Button refresh = monitor.Controls<Button>().Single(button => button.Text == TextResources.NG_Refresh());
+            monitor.WaitFor(() => refresh.Visible && refresh.Enabled);
+            Assert.False(monitor.Shows(TextResources.NG_OUTPUT()));
+        }
+    }
+
     public static IEnumerable<object[]> Balloons()
     {
         yield return new object[] { "\"remainingSignatures\": 19987655", "\"remainingSignatures\": 42000", TextResources.MSG_FEW_SIGNATURES_LEFT() + 42000, ToolTipIcon.Warning };
