@@ -13,9 +13,14 @@ using ZalriZo;
 
 public class TseMonitorPageTests
 {
+    private static Button RefreshButton(RunningMonitor monitor)
+    {
+        return monitor.Controls<Button>().Single(button => button.Text == TextResources.NG_Refresh());
+    }
+
     private static void Refresh(RunningMonitor monitor)
     {
-        monitor.Controls<Button>().Single(button => button.Text == TextResources.NG_Refresh()).PerformClick();
+        RefreshButton(monitor).PerformClick();
     }
 
     [Fact]
@@ -96,7 +101,7 @@ public class TseMonitorPageTests
         using (RunningMonitor monitor = new RunningMonitor("healthy.json"))
         {
             monitor.SetReply("healthy.json", "\"result\": \"success\"", "\"result\": \"failure\"");
-            Button refresh = monitor.Controls<Button>().Single(button => button.Text == TextResources.NG_Refresh());
+            Button refresh = RefreshButton(monitor);
             monitor.WaitFor(() => refresh.Visible && refresh.Enabled);
             Assert.True(monitor.StatusTab.IsEnabled());
             Assert.False(monitor.Shows(TextResources.NG_OUTPUT()));
@@ -115,7 +120,7 @@ public class TseMonitorPageTests
             // Without its braces the reply is no JSON, so the exchange gives none.
             monitor.SetReply("healthy.json", "{", "");
             Refresh(monitor);
-            Button refresh = monitor.Controls<Button>().Single(button => button.Text == TextResources.NG_Refresh());
+            Button refresh = RefreshButton(monitor);
             monitor.WaitFor(() => refresh.Visible && refresh.Enabled);
             Assert.False(monitor.Shows(TextResources.NG_OUTPUT()));
         }
