@@ -6,7 +6,7 @@ using System.Net.Sockets;
 /// </summary>
 internal sealed class DeviceMonitor
 {
-    private const ushort DEFAULT_PORT = 8009;
+    public const ushort DEFAULT_PORT = 8009;
     private static readonly DeviceMonitor s_Instance = new DeviceMonitor();
 
     public enum DeviceStatus

@@ -63,7 +63,7 @@ internal sealed class TseMonitorPage : TabPage
     private Label m_labelSpareBlockStatusText = new Label();
     private Label m_labelSpareBlockStatusValue = new Label();
     private Label m_labelEachFields = new Label();
-    private TseSocketClient TcpSrv = new TseSocketClient();
+    private TseSocketClient m_TseClient = new TseSocketClient();
     /// <summary>
     /// Set back to true by every timer tick and by every reply whose result is not "success";
     /// callers read it through IsEnabled().
@@ -378,7 +378,7 @@ internal sealed class TseMonitorPage : TabPage
     private void RequestTseInformation()
     {
         m_Util.WriteLog(LOG_DEBUG, StringDecoder.Decode(1634696753));
-        TcpSrv.CheckDevice();
+        m_TseClient.CheckDevice();
     }
 
     //set smart information from TSE
@@ -388,10 +388,10 @@ internal sealed class TseMonitorPage : TabPage
 
         // CheckDevice fills ResponseJson through a ref parameter. It is null after an exchange that
         // returns no reply with result "success".
-        jsonDetails = TcpSrv.ResponseJson;
+        jsonDetails = m_TseClient.ResponseJson;
         if (jsonDetails != null)
         {
-            jsonInfo = JsonConvert.DeserializeObject<TSEInfo>(TcpSrv.ResponseJson);
+            jsonInfo = JsonConvert.DeserializeObject<TSEInfo>(m_TseClient.ResponseJson);
 
             if (jsonInfo.result == "success")
             {

@@ -48,28 +48,27 @@ public sealed class TseSocketClient
     }
 
     /// <summary>
-    /// The reply JSON leaves through modelname, re-serialized by Json.NET's ToString(); the return
+    /// The reply JSON leaves through responseJson, re-serialized by Json.NET's ToString(); the return
     /// value is always an empty string.
     /// </summary>
-    private static string getJsonFromTCP(string jsonForGet, ref string modelname)
+    private static string getJsonFromTCP(string reply, ref string responseJson)
     {
         ActivityLog m_Util = ActivityLog.GetLog();
-        string result = string.Empty;
 
         // Strips a JSON prefix (including a literal tab) that would otherwise come before the XML
         // root and stop it from parsing.
-        jsonForGet = jsonForGet.Replace("{" + System.Environment.NewLine + "	\"cmd\": \"replyGetTSE\",", string.Empty);
-        jsonForGet = jsonForGet.Replace("replyGetTSE", "replyGetTSELoopback");
+        reply = reply.Replace("{" + System.Environment.NewLine + "	\"cmd\": \"replyGetTSE\",", string.Empty);
+        reply = reply.Replace("replyGetTSE", "replyGetTSELoopback");
 
-        foreach (var node in ParseXml(jsonForGet).Root.Descendants())
+        foreach (var node in ParseXml(reply).Root.Descendants())
         {
             m_Util.WriteLog(LOG_DEBUG, "hello json value: " + node.Name);
             if (node.Name == "json")
             {
                 try
                 {
-                    modelname = (JsonConvert.DeserializeObject(node.Value)).ToString();
-                    m_Util.WriteLog(LOG_DEBUG, "hello  jsoninfo: " + modelname);
+                    responseJson = JsonConvert.DeserializeObject(node.Value).ToString();
+                    m_Util.WriteLog(LOG_DEBUG, "hello  jsoninfo: " + responseJson);
                 }
                 catch
                 {
@@ -77,41 +76,38 @@ public sealed class TseSocketClient
                 }
             }
         }
-        return result;
+        return string.Empty;
     }
 
     /// <summary>
     /// Returns on the first element with this name, whether or not its value matches; later
     /// elements with the same name are ignored.
     /// </summary>
-    private static bool containsTheNode(string Json, string key, string value)
+    private static bool containsTheNode(string reply, string key, string value)
     {
         ActivityLog m_Util = ActivityLog.GetLog();
         m_Util.WriteLog(LOG_DEBUG, "Manager, containsTheNode. key[" + key + "]=" + value);
-        Json = Json.Replace("{" + System.Environment.NewLine + "	\"cmd\": \"replyGetTSE\",", string.Empty);
+        reply = reply.Replace("{" + System.Environment.NewLine + "	\"cmd\": \"replyGetTSE\",", string.Empty);
 
-        foreach (var node in ParseXml(Json).Root.Descendants())
+        foreach (var node in ParseXml(reply).Root.Descendants())
         {
             m_Util.WriteLog(LOG_DEBUG, "hello json value: " + node.Name.ToString() + "]=" + node.Value.ToString());
             if (node.Name == key)
             {
-                if (node.Value == value)
-                    return true;
-                else
-                    return false;
+                return node.Value == value;
             }
         }
         return false;
     }
 
-    private static bool connectSDKSentJSON(string getJSON, ref string modelname)
+    private static bool connectSDKSentJSON(string getJSON, ref string responseJson)
     {
         ActivityLog m_Util = ActivityLog.GetLog();
         m_Util.WriteLog(LOG_DEBUG, "Manager, set by json and get output.");
 
         AppConfig m_Config = AppConfig.GetConfig();
 
-        ushort port = 8009;
+        ushort port;
         // TryParse sets port to 0 when parsing fails, so the default has to be assigned again in
         // the else branch.
         if (ushort.TryParse(m_Config.m_Item.EPOSDeviceXMLPort, out port))
@@ -121,7 +117,7 @@ public sealed class TseSocketClient
         else
         {
             m_Util.WriteLog(LOG_ERR, "The System Port set for ZalriZo Configured in SDK TCP server is not set, As default setting for Monitor: 8009.");
-            port = 8009;
+            port = DeviceMonitor.DEFAULT_PORT;
         }
 
         Socket client = null;
@@ -131,7 +127,7 @@ public sealed class TseSocketClient
             IPAddress ipAddress = IPAddress.Loopback;
             IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
-            string x = String.Empty;
+            string request = String.Empty;
 
             // Create a TCP/IP socket.
             client = new Socket(ipAddress.AddressFamily,
@@ -156,8 +152,8 @@ public sealed class TseSocketClient
             }
 
             // Send request for authentication
-            x = "<?xml version=\"1.0\"  encoding=\"UTF-8\" standalone=\"yes\"?><epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/interface\"><message cmd = \"setInterface\" option = \"interface=2&lock=false\">{\"cmd\":\"authentication\",\"pcInfo\":\"USD-M25@203.0.113.1\",\"terminalSubName\":\"TseTest\",\"version\":\"1.0.0\"}</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/interface@PRINTER#RP01\"/></effect></epos-print>";
-            Send(client, x);
+            request = "<?xml version=\"1.0\"  encoding=\"UTF-8\" standalone=\"yes\"?><epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/interface\"><message cmd = \"setInterface\" option = \"interface=2&lock=false\">{\"cmd\":\"authentication\",\"pcInfo\":\"USD-M25@203.0.113.1\",\"terminalSubName\":\"TseTest\",\"version\":\"1.0.0\"}</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/interface@PRINTER#RP01\"/></effect></epos-print>";
+            Send(client, request);
             sendDone.WaitOne();
             sendDone.Reset();
 
@@ -170,8 +166,8 @@ public sealed class TseSocketClient
             if (containsTheNode(response, "cmd", "success"))
             {
                 // Send request to get tse details
-                x = "<epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/tse\"><message cmd = \"getTSE\">" + getJSON + "</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/tse@PRINTER#TSE\" /></effect></epos-print>";
-                Send(client, x);
+                request = "<epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/tse\"><message cmd = \"getTSE\">" + getJSON + "</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/tse@PRINTER#TSE\" /></effect></epos-print>";
+                Send(client, request);
                 sendDone.WaitOne();
                 sendDone.Reset();
 
@@ -180,17 +176,17 @@ public sealed class TseSocketClient
                 receiveDone.WaitOne();
                 receiveDone.Reset();
 
-                // modelname (the caller's ResponseJson) is written only when result is "success";
+                // responseJson (the caller's ResponseJson) is written only when result is "success";
                 // otherwise it stays null.
                 if (containsTheNode(response, "result", "success"))
                 {
-                    getJsonFromTCP(response, ref modelname);
+                    getJsonFromTCP(response, ref responseJson);
                 }
             }
 
             // Send close session to server
-            x = "<epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/interface\"><message cmd = \"setInterface\">{\"cmd\":\"close\"}</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/interface@PRINTER#RP01\" /></effect></epos-print>";
-            Send(client, x);
+            request = "<epos-print xmlns=\"http://www.mivolix-pos.com/schemas/2011/03/epos-print\"><getRequest requestURL = \"/device_common/interface\"><message cmd = \"setInterface\">{\"cmd\":\"close\"}</message></getRequest><effect content = \"applyToAll\"><action to = \"ROOT::/controlimpl/device_common/interface@PRINTER#RP01\" /></effect></epos-print>";
+            Send(client, request);
             sendDone.WaitOne();
             sendDone.Reset();
 
