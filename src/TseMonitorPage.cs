@@ -21,7 +21,7 @@ internal sealed class TseMonitorPage : TabPage
 
     private ActivityLog m_Util = null;
     private DeviceMonitor m_TseManager = null;
-    private ConnectionMonitor m_WmiMonitor = null;
+    private ConnectionMonitor m_ConnectionMonitor = null;
     private bool m_bDispDetailInfo = false;
     /// <summary>
     /// One row per property of TSEInfo.TseInformation: [0] holds the property name and [1] its
@@ -57,7 +57,7 @@ internal sealed class TseMonitorPage : TabPage
     private Label m_labelJsonReceiveTime = new Label();
     private Label m_labelDetails = new Label();
     private Label m_labelTSEStatusText = new Label();
-    private Label m_labelCertificateLifetimeText = new Label();
+    private Label m_labelTSEStatusValue = new Label();
     private Label m_labelEraseLifetimeStatusText = new Label();
     private Label m_labelEraseLifetimeStatusValue = new Label();
     private Label m_labelSpareBlockStatusText = new Label();
@@ -82,7 +82,7 @@ internal sealed class TseMonitorPage : TabPage
     {
         m_Util = ActivityLog.GetLog();
         m_TseManager = DeviceMonitor.GetInstance();
-        m_WmiMonitor = ConnectionMonitor.GetInstance();
+        m_ConnectionMonitor = ConnectionMonitor.GetInstance();
 
         InitializeTabSmartComponent();
     }
@@ -182,7 +182,7 @@ internal sealed class TseMonitorPage : TabPage
         m_pboxCertificateLifetime.Height = 30;
         m_pboxCertificateLifetime.Location = new Point(20, 10);
         m_pboxCertificateLifetime.SizeMode = PictureBoxSizeMode.StretchImage;
-        m_pboxCertificateLifetime.Image = (Image)Resources2.CertificateIcon();
+        m_pboxCertificateLifetime.Image = Resources2.CertificateIcon();
         m_pboxCertificateLifetime.Hide();
         m_panelInfo.Controls.Add(m_pboxCertificateLifetime);
         //Exception message
@@ -198,7 +198,7 @@ internal sealed class TseMonitorPage : TabPage
         m_pboxTSE.Height = 30;
         m_pboxTSE.Location = new Point(20, m_pboxCertificateLifetime.Bottom + 10);
         m_pboxTSE.SizeMode = PictureBoxSizeMode.StretchImage;
-        m_pboxTSE.Image = (Image)Resources2.TseIcon();
+        m_pboxTSE.Image = Resources2.TseIcon();
         m_pboxTSE.Hide();
         m_panelInfo.Controls.Add(m_pboxTSE);
         //Exception message
@@ -250,13 +250,13 @@ internal sealed class TseMonitorPage : TabPage
         m_panelStatus.Controls.Add(m_labelTSEStatusText);
 
         //label data integrity value
-        m_labelCertificateLifetimeText.Location = new Point(COLUMN1_WIDTH, ypos);
-        m_labelCertificateLifetimeText.Width = COLUMN3_WIDTH;
-        m_labelCertificateLifetimeText.Height = ROW_HEIGHT;
-        m_labelCertificateLifetimeText.TextAlign = ContentAlignment.TopLeft;
-        m_labelCertificateLifetimeText.BorderStyle = BORDERSTYLE_NONE;
-        m_labelCertificateLifetimeText.Show();
-        m_panelStatus.Controls.Add(m_labelCertificateLifetimeText);
+        m_labelTSEStatusValue.Location = new Point(COLUMN1_WIDTH, ypos);
+        m_labelTSEStatusValue.Width = COLUMN3_WIDTH;
+        m_labelTSEStatusValue.Height = ROW_HEIGHT;
+        m_labelTSEStatusValue.TextAlign = ContentAlignment.TopLeft;
+        m_labelTSEStatusValue.BorderStyle = BORDERSTYLE_NONE;
+        m_labelTSEStatusValue.Show();
+        m_panelStatus.Controls.Add(m_labelTSEStatusValue);
 
         //label erase lifetime status
         m_labelEraseLifetimeStatusText.Location = new Point(COLUMN2_MARGIN, ypos += 23);
@@ -307,10 +307,10 @@ internal sealed class TseMonitorPage : TabPage
         m_panelStatus.Controls.Add(m_labelEachFields);
 
         //Json Fiels
-        PropertyInfo[] infotyprops = typeof(TSEInfo.TseInformation).GetProperties();
-        m_labelInfoText = new Label[infotyprops.Length][];
+        PropertyInfo[] tseInfoProps = typeof(TSEInfo.TseInformation).GetProperties();
+        m_labelInfoText = new Label[tseInfoProps.Length][];
         int count = 0;
-        foreach (PropertyInfo prop in infotyprops)
+        foreach (PropertyInfo prop in tseInfoProps)
         {
             //json filed name
             m_labelInfoText[count] = new Label[2];
@@ -367,7 +367,7 @@ internal sealed class TseMonitorPage : TabPage
     private void BtOutput_Click(object sender, EventArgs e)
     {
         //save the last received json to file
-        File.WriteAllText(Path.GetTempPath() + "\\" + "LastJsonInfo.json", jsonDetails.ToString());
+        File.WriteAllText(Path.GetTempPath() + "\\" + "LastJsonInfo.json", jsonDetails);
         // Opens the file with whatever application the desktop associates with .json.
         ViewHelper.OpenPath(Path.GetTempPath() + "\\" + "LastJsonInfo.json");
     }
@@ -496,7 +496,7 @@ internal sealed class TseMonitorPage : TabPage
             //usb cable not found
             case DeviceMonitor.DeviceStatus.TSER_USB_NOT_FOUND:
                 m_labelStateMessage.Text = TextResources.MSG_USB_NOT_FOUND();
-                m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
+                m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
                 // Dropping the cached reply keeps old values from being shown for a missing
                 // device.
                 jsonInfo = null;
@@ -504,13 +504,13 @@ internal sealed class TseMonitorPage : TabPage
             //no location setting
             case DeviceMonitor.DeviceStatus.TSER_LOCATION_NONE:
                 m_labelStateMessage.Text = TextResources.MSG_NOT_FINDTSE();
-                m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
+                m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
                 jsonInfo = null;
                 break;
             //cannot conect
             case DeviceMonitor.DeviceStatus.TSER_CANNOT_CONNECT:
                 m_labelStateMessage.Text = TextResources.MSG_NOT_FINDTSE();
-                m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
+                m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
                 jsonInfo = null;
                 break;
             //session used by other
@@ -613,54 +613,54 @@ internal sealed class TseMonitorPage : TabPage
 
         // The evaluator is built only from a reply whose result is "success", so its levels are
         // always computed here.
-        var tseInfoJson = new TseStatusEvaluator(jsonInfo);
+        var tseStatus = new TseStatusEvaluator(jsonInfo);
 
         //set message and color by returned-JSON
-        switch (tseInfoJson.ExpiryStatus.Level)
+        switch (tseStatus.ExpiryStatus.Level)
         {
             case TseStatusEvaluator.StatusLevel.FATAL://fatal
                 // FATAL and ALERT also raise a tray balloon; OK and NONE only recolour the label.
                 ViewHelper.ShowBalloonTip(ViewHelper.TrayIcon,
-                    "Dispaly Smart Nessage", tseInfoJson.ExpiryStatus.Message, ToolTipIcon.Error);
-                m_labelDisplayErrorText.Text = tseInfoJson.ExpiryStatus.Message;
+                    "Dispaly Smart Nessage", tseStatus.ExpiryStatus.Message, ToolTipIcon.Error);
+                m_labelDisplayErrorText.Text = tseStatus.ExpiryStatus.Message;
                 m_labelDisplayErrorText.ForeColor = Color.Red;
                 break;
             case TseStatusEvaluator.StatusLevel.ALERT://alert
                 ViewHelper.ShowBalloonTip(ViewHelper.TrayIcon,
-                    "Dispaly Smart Nessage", tseInfoJson.ExpiryStatus.Message, ToolTipIcon.Warning);
-                m_labelDisplayErrorText.Text = tseInfoJson.ExpiryStatus.Message;
+                    "Dispaly Smart Nessage", tseStatus.ExpiryStatus.Message, ToolTipIcon.Warning);
+                m_labelDisplayErrorText.Text = tseStatus.ExpiryStatus.Message;
                 m_labelDisplayErrorText.ForeColor = Color.Orange;
                 break;
             case TseStatusEvaluator.StatusLevel.OK://ok
-                m_labelDisplayErrorText.Text = tseInfoJson.ExpiryStatus.Message;
+                m_labelDisplayErrorText.Text = tseStatus.ExpiryStatus.Message;
                 m_labelDisplayErrorText.ForeColor = Color.Green;
                 break;
             case TseStatusEvaluator.StatusLevel.NONE://none
-                m_labelDisplayErrorText.Text = tseInfoJson.ExpiryStatus.Message;
+                m_labelDisplayErrorText.Text = tseStatus.ExpiryStatus.Message;
                 m_labelDisplayErrorText.ForeColor = Color.Black;
                 break;
         }
 
-        switch (tseInfoJson.HealthStatus.Level)
+        switch (tseStatus.HealthStatus.Level)
         {
             case TseStatusEvaluator.StatusLevel.FATAL://fatal
                 ViewHelper.ShowBalloonTip(ViewHelper.TrayIcon,
-                    "Dispaly Smart Nessage", tseInfoJson.HealthStatus.Message, ToolTipIcon.Error);
-                m_labelException.Text = tseInfoJson.HealthStatus.Message;
+                    "Dispaly Smart Nessage", tseStatus.HealthStatus.Message, ToolTipIcon.Error);
+                m_labelException.Text = tseStatus.HealthStatus.Message;
                 m_labelException.ForeColor = Color.Red;
                 break;
             case TseStatusEvaluator.StatusLevel.ALERT://alert
                 ViewHelper.ShowBalloonTip(ViewHelper.TrayIcon,
-                    "Dispaly Smart Nessage", tseInfoJson.HealthStatus.Message, ToolTipIcon.Warning);
-                m_labelException.Text = tseInfoJson.HealthStatus.Message;
+                    "Dispaly Smart Nessage", tseStatus.HealthStatus.Message, ToolTipIcon.Warning);
+                m_labelException.Text = tseStatus.HealthStatus.Message;
                 m_labelException.ForeColor = Color.Orange;
                 break;
             case TseStatusEvaluator.StatusLevel.OK://ok
-                m_labelException.Text = tseInfoJson.HealthStatus.Message;
+                m_labelException.Text = tseStatus.HealthStatus.Message;
                 m_labelException.ForeColor = Color.Green;
                 break;
             case TseStatusEvaluator.StatusLevel.NONE://none
-                m_labelException.Text = tseInfoJson.HealthStatus.Message;
+                m_labelException.Text = tseStatus.HealthStatus.Message;
                 m_labelException.ForeColor = Color.Black;
                 break;
         }
@@ -687,7 +687,7 @@ internal sealed class TseMonitorPage : TabPage
         }
 
         // status
-        m_labelCertificateLifetimeText.Text = jsonInfo.output.smartInformation.dataIntegrity.healthStatus.ToString();//dataIntegrity
+        m_labelTSEStatusValue.Text = jsonInfo.output.smartInformation.dataIntegrity.healthStatus.ToString();//dataIntegrity
         m_labelEraseLifetimeStatusValue.Text = jsonInfo.output.smartInformation.eraseLifetimeStatus.healthStatus.ToString();//eraseLifetimeStatus
         m_labelSpareBlockStatusValue.Text = jsonInfo.output.smartInformation.spareBlockStatus.healthStatus.ToString();//spareBlockStatus
 
@@ -696,7 +696,7 @@ internal sealed class TseMonitorPage : TabPage
             m_panelStatus.Show();
             m_labelDetails.Show();
             m_labelTSEStatusText.Show();
-            m_labelCertificateLifetimeText.Show();
+            m_labelTSEStatusValue.Show();
             m_labelEraseLifetimeStatusText.Show();
             m_labelEraseLifetimeStatusValue.Show();
             m_labelSpareBlockStatusText.Show();
@@ -705,9 +705,9 @@ internal sealed class TseMonitorPage : TabPage
         }
 
         // Each fields information
-        PropertyInfo[] infotyprops = typeof(TSEInfo.TseInformation).GetProperties();
+        PropertyInfo[] tseInfoProps = typeof(TSEInfo.TseInformation).GetProperties();
         int count = 0;
-        foreach (PropertyInfo prop in infotyprops)
+        foreach (PropertyInfo prop in tseInfoProps)
         {
             if (m_bDispDetailInfo)
             {
@@ -726,15 +726,15 @@ internal sealed class TseMonitorPage : TabPage
             {
                 if (m_labelInfoText[count][1].Text.StartsWith("EU"))
                 {
-                    m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.USB);
+                    m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.USB);
                 }
                 else if (m_labelInfoText[count][1].Text.StartsWith("UD"))
                 {
-                    m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.USD);
+                    m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.USD);
                 }
                 else
                 {
-                    m_WmiMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
+                    m_ConnectionMonitor.SetIsTSEPresent(ConnectionMonitor.IndicatorMode.None);
                 }
             }
             count++;
