@@ -528,7 +528,7 @@ internal sealed class TseMonitorPage : TabPage
         //no tse
         if (m_labelStateMessage.Text != string.Empty)
         {
-            ViewHelper.SetItemEnabled(this.Controls);
+            ViewHelper.HideItems(this.Controls);
 
             m_labelStateMessage.Show();
             m_labelLastReceived.Show();
@@ -564,7 +564,7 @@ internal sealed class TseMonitorPage : TabPage
                 break;
         }
 
-        ViewHelper.SetItemEnabled(this.Controls);
+        ViewHelper.HideItems(this.Controls);
         m_labelFooter.Show();
 
         if (jsonInfo == null || m_iRoutineStatus == WorkState.EXECUTE)

@@ -31,7 +31,7 @@ internal static class ViewHelper
     /// Hides every control in the collection; the caller then shows what applies. Enabled is left
     /// as it is.
     /// </summary>
-    public static void SetItemEnabled(Control.ControlCollection controls)
+    public static void HideItems(Control.ControlCollection controls)
     {
         foreach (Control control in controls)
         {
