@@ -57,7 +57,7 @@ internal sealed class DeviceMonitor
     /// </summary>
     public DeviceStatus getConsoleAppStatus()
     {
-        if (ProductLookup.me(ProductLookup.MIVOLIX_PRINTER_NAME) != null)
+        if (ProductLookup.FindByDisplayName(ProductLookup.MIVOLIX_PRINTER_NAME) != null)
         {
             return DeviceStatus.CONSOLE_NP_OK;
         }

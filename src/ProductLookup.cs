@@ -17,7 +17,7 @@ internal sealed class ProductLookup
 	/// <summary>
 	/// The installed product whose DisplayName equals name, or null when there is none.
 	/// </summary>
-	public static ProductLookup me(string name)
+	public static ProductLookup FindByDisplayName(string name)
 	{
 		using (RegistryKey uninstall = Registry.LocalMachine.OpenSubKey(UNINSTALL_KEY))
 		{
@@ -44,7 +44,7 @@ internal sealed class ProductLookup
 	/// <summary>
 	/// The product's DisplayVersion.
 	/// </summary>
-	public string ca()
+	public string GetDisplayVersion()
 	{
 		return displayVersion;
 	}

@@ -97,10 +97,10 @@ internal sealed class VersionInfoTab : TabPage
 
 		// When the printer lookup returns null, its version shows as "initializing", like a
 		// missing library.
-		ProductLookup printer = ProductLookup.me(ProductLookup.MIVOLIX_PRINTER_NAME);
+		ProductLookup printer = ProductLookup.FindByDisplayName(ProductLookup.MIVOLIX_PRINTER_NAME);
 		if (printer != null)
 		{
-			consoleVersion = printer.ca();
+			consoleVersion = printer.GetDisplayVersion();
 		}
 		else
 		{
