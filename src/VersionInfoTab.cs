@@ -12,6 +12,10 @@ using System.Drawing;
 /// </summary>
 internal sealed class VersionInfoTab : TabPage
 {
+	private const int LOG_ERR = 1;
+	private const int LOG_WARN = 2;
+	private const int LOG_DEBUG = 3;
+
 	ActivityLog logger;
 	DeviceMonitor controller;
 	ConnectionMonitor LMNS2Tcontrol;
@@ -42,7 +46,7 @@ internal sealed class VersionInfoTab : TabPage
 		// The entry assembly's folder is where the helper libraries are looked up.
 		string installDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
 
-		logger.WriteLog(3, "TSE_INFO:drawComponent installDir=" + installDir);
+		logger.WriteLog(LOG_DEBUG, "TSE_INFO:drawComponent installDir=" + installDir);
 
 		string ses2Version;
 		string ffiVersion;
@@ -167,7 +171,7 @@ internal sealed class VersionInfoTab : TabPage
 			var line = new DataGridViewRow();
 			line.CreateCells(versionTable);
 
-			logger.WriteLog(2, versionData[i, 0] + ":" + versionData[i, 1]);
+			logger.WriteLog(LOG_WARN, versionData[i, 0] + ":" + versionData[i, 1]);
 
 			for (var j = 0; j < column; j++)
 			{
@@ -282,19 +286,19 @@ internal sealed class VersionInfoTab : TabPage
 		if (logFolderPath != String.Empty)
 		{
 			// The log records the configured path before substitution.
-			logger.WriteLog(3, TextResources.openLogFolder() + setting.LogIni.LogDirectoryPath);
+			logger.WriteLog(LOG_DEBUG, TextResources.openLogFolder() + setting.LogIni.LogDirectoryPath);
 			ViewHelper.OpenPath(logFolderPath);
 		}
 		else
 		{
 			// Reached only when the resolved path is empty.
-			logger.WriteLog(1, TextResources.openLogFolderFail());
+			logger.WriteLog(LOG_ERR, TextResources.openLogFolderFail());
 		}
 	}
 
 	private void onPropertyChange(Object sender, EventArgs e)
 	{
-		logger.WriteLog(2, "TSE_INFO:Get Message from LMNS2T. Msg=" + LMNS2Tcontrol.getConnectionStatus());
+		logger.WriteLog(LOG_WARN, "TSE_INFO:Get Message from LMNS2T. Msg=" + LMNS2Tcontrol.getConnectionStatus());
 		// Exactly one of three states: USB shows the mains picture, USD shows the battery picture,
 		// anything else hides both. toUsbPic, toUsdPic and toEmitPic repeat these branches for
 		// calls from other threads.
