@@ -300,7 +300,7 @@ internal sealed class VersionInfoTab : TabPage
 	{
 		logger.WriteLog(LOG_WARN, "TSE_INFO:Get Message from LMNS2T. Msg=" + LMNS2Tcontrol.getConnectionStatus());
 		// Exactly one of three states: USB shows the mains picture, USD shows the battery picture,
-		// anything else hides both. toUsbPic, toUsdPic and toEmitPic repeat these branches for
+		// anything else hides both. toUsbPic, toUsdPic and toNoPic repeat these branches for
 		// calls from other threads.
 		if (LMNS2Tcontrol.getConnectionStatus() == ConnectionMonitor.IndicatorMode.USB)
 		{
@@ -328,7 +328,7 @@ internal sealed class VersionInfoTab : TabPage
 		{
 			if (this.InvokeRequired)
 			{
-				this.Invoke((MethodInvoker)toEmitPic);
+				this.Invoke((MethodInvoker)toNoPic);
 				return;
 			}
 			acChargerPic.Hide();
@@ -346,7 +346,7 @@ internal sealed class VersionInfoTab : TabPage
 		acChargerPic.Hide();
 		batteryPic.Show();
 	}
-	private void toEmitPic()
+	private void toNoPic()
 	{
 		acChargerPic.Hide();
 		batteryPic.Hide();
